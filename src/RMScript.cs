@@ -18,6 +18,7 @@ public partial class RMScript : RandomMap
             string keepAttackers = "true";
             string spawnGroupLoc = null;
             int triggerID_ArmySendMove = -1;
+            int triggerID_SpawnerLoop = -1;
             int triggerID_CampSpawner = -1;
             // Passing an existing army ID lets several camps feed one deploy army, so a single
             // move order sends all their troops; -1 makes a new army for this camp.
@@ -53,16 +54,16 @@ public partial class RMScript : RandomMap
                 if (bForceArmy)
                 {
                     // This loop trigger re-sends the deploy army to the target every 19 seconds,
-                    // so troops that stray or stop still head for the target. Its ID is not kept,
-                    // so nothing here fires it.
-                    CreateTrigger(campPrefix + m_CurrentCampIndex + "_TRIGGER_LOOP", false, false, true);
+                    // so troops that stray or stop still head for the target. Its ID is passed to
+                    // the move effect below, which binds to it.
+                    triggerID_SpawnerLoop = CreateTrigger(campPrefix + m_CurrentCampIndex + "_TRIGGER_LOOP", false, false, true);
                     TriggerCondition_Timer(19.0f);
                     TriggerEffect_ArmyMove(playerID, armyId_CampDeploy, strTargetLoc, "true");
                 }
                 // The move trigger is fired by the spawn trigger, so each new batch is ordered to
                 // the target right after it deploys.
                 triggerID_ArmySendMove = CreateTrigger(campPrefix + m_CurrentCampIndex + "_TRIGGER_MOVE", false, false);
-                TriggerEffect_ArmyMove(playerID, armyId_CampDeploy, strTargetLoc, "true");
+                TriggerEffect_ArmyMove(playerID, armyId_CampDeploy, strTargetLoc, "true", triggerID_SpawnerLoop);
             }
             // The Trigger* calls below attach to the most recently created trigger, so this
             // trigger must be created before its conditions and effects are added and before the
@@ -72,7 +73,7 @@ public partial class RMScript : RandomMap
             if (armyId_CampSpawn > -1)
                 TriggerCondition_ArmyDistanceToPoint(playerID, armyId_CampSpawn, spawnGroupLoc, "<", 10.0f);
             if (MaintainCount > 0)
-                TriggerCondition_PlayerUnitCount(playerID, strDeployUnit, "<=", MaintainCount);
+                TriggerCondition_PlayerUnitCount(playerID, strDeployUnit, "<", MaintainCount);
             if (!string.IsNullOrEmpty(strReqQuestVar))
                 TriggerCondition_QuestVarCheck(strReqQuestVar, "==", 0);
             // Kept in line with m_MaxPopAllowed (180) by hand; changing one does not change the
@@ -272,6 +273,8 @@ public partial class RMScript : RandomMap
         private readonly float[] _gtNuggetHp = new[] { 150.0f, 180.0f, 225.0f, 450.0f, 700.0f };
         private readonly float[] _gtNuggetMeleeDps = new[] { 0.18f, 0.18f, 0.27f, 0.55f, 0.7f };
         private readonly float[] _gtNuggetRangedDps = new[] { 0.15f, 0.15f, 0.27f, 0.55f, 0.7f };
+        private readonly string _gtNuggetGuardianUnit = "Nugget_Guardian";
+        private int _gtPlayerLevel;
         private readonly string _gtPlayerTier = "GT_PlayerTier";
         private readonly int _gtStartingPlayerLevel = 20;
 
