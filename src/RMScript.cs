@@ -76,9 +76,7 @@ public partial class RMScript : RandomMap
                 TriggerCondition_PlayerUnitCount(playerID, strDeployUnit, "<", MaintainCount);
             if (!string.IsNullOrEmpty(strReqQuestVar))
                 TriggerCondition_QuestVarCheck(strReqQuestVar, "==", 0);
-            // Kept in line with m_MaxPopAllowed (180) by hand; changing one does not change the
-            // other.
-            TriggerCondition_PlayerPopulation(playerID, "<", 180);
+            TriggerCondition_PlayerPopulation(playerID, "<", m_MaxPopAllowed);
             // Setting the ATTACK_COMPLETE quest variable to anything but 0 stops every camp from
             // spawning.
             TriggerCondition_QuestVarCheck("ATTACK_COMPLETE", "==", 0);
@@ -173,7 +171,7 @@ public partial class RMScript : RandomMap
                 TriggerCondition_PlayerUnitCount(playerID, strDeployUnit, "<", MaintainCount);
             if (!string.IsNullOrEmpty(strReqQuestVar))
                 TriggerCondition_QuestVarCheck(strReqQuestVar, "==", 0);
-            TriggerCondition_PlayerPopulation(playerID, "<", 180);
+            TriggerCondition_PlayerPopulation(playerID, "<", m_MaxPopAllowed);
             TriggerCondition_QuestVarCheck("ATTACK_COMPLETE", "==", 0);
             TriggerEffect_ArmyDeploy(playerID, armyId_CampDeploy, strDeployUnit, spawnGroupLoc, 1, keepAttackers);
             if (triggerID_ArmySendMove > -1)
