@@ -239,9 +239,8 @@ public partial class RMScript : RandomMap
             float modValue = -0.2f;
             UtilsCT_ModifyUnitMeleeDPS(2, "Gr_Inf_Spearman", modValue, modValue, modValue, modValue);
             CreateTrigger("HERO_BUFFS", true, true);
-            // Player 1 is m_HumanPlayerID, so these buffs go to the human player's hero.
-            TriggerEffect_ModifyProtounit(1, "Ce_QG_Comontorios", ModifyProtoUnitFields.HandBonusVsAbstractInfantry, 2.0f);
-            TriggerEffect_ModifyProtounit(1, "Ce_QG_Comontorios", ModifyProtoUnitFields.Hitpoints, 500.0f);
+            TriggerEffect_ModifyProtounit(m_HumanPlayerID, "Ce_QG_Comontorios", ModifyProtoUnitFields.HandBonusVsAbstractInfantry, 2.0f);
+            TriggerEffect_ModifyProtounit(m_HumanPlayerID, "Ce_QG_Comontorios", ModifyProtoUnitFields.Hitpoints, 500.0f);
         }
 
         private string m_PopupTextResourceBonus = "{61954}";
