@@ -10,7 +10,7 @@ public partial class RMScript : RandomMap
     /// </summary>
     private int Core_MakeCampInArea(int playerID, string strFactoryUnit, string strDeployUnit, float nStartDelay, float nSpawnInterval, string strTargetLoc, bool bForceArmy, Class cSpawnerClass, Area spawnArea, float nEdgeDist, float nClassDist, string strCampGrouping, float offsetX, float offsetZ, bool bRotate, string strReqQuestVar, int MaintainCount, int nPredefinedArmyID)
         {
-            if ((object)spawnArea == null || string.IsNullOrEmpty(strFactoryUnit))
+            if (spawnArea == null || string.IsNullOrEmpty(strFactoryUnit))
                 return -1;
             float spawnerLocX = 0.0f;
             float spawnerLocZ = 0.0f;
