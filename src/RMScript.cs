@@ -195,14 +195,14 @@ public partial class RMScript : RandomMap
             RandomMap.SetStatusText("", 0.01f);
             // The scenario file name comes from a map variable; with none set, the map stops here
             // and places nothing.
-            string saveString = RandomMap.VariableGet("scenarioFile", "");
-            if (string.IsNullOrEmpty(saveString))
+            string scenarioFile = RandomMap.VariableGet("scenarioFile", "");
+            if (string.IsNullOrEmpty(scenarioFile))
             {
                 RandomMap.SetStatusText("Failed to load. Invalid scenarioFile.", 1.0f);
                 return;
             }
             GetTerrain(m_DefaultTerrain);
-            RandomMap.InitializeFromScenario(saveString);
+            RandomMap.InitializeFromScenario(scenarioFile);
             RandomMap.SetSkipBeautify(true);
             Class questTargetClass = new Class("questTargets");
             // This constraint is never attached to anything here; only the class is passed on to
